@@ -1,0 +1,9 @@
+namespace TreeView
+{
+    public partial class WebForm1
+    {
+        protected global::System.Web.UI.HtmlControls.HtmlForm form1;
+
+        protected global::System.Web.UI.WebControls.TreeView tview;
+    }
+}
