@@ -50,15 +50,15 @@ public class JobTests : IClassFixture<Program>
     public void J1_ListsEmployeesWithCheckBoxes()
     {
         string page = Get("");
-        Assert.Contains("Neha Mumbai 9812345678 Sara Pune 9898989898", Cells(page));
+        Assert.Contains("Ravi Chennai Sara Pune 9898989898", Cells(page));
         Assert.Contains("<input type=\"checkbox\" name=\"ids\" value=\"4\" />", page);
     }
 
     [Fact]
     public void J2_DeletesTheCheckedEmployeesOnly()
     {
-        Assert.Equal("Neha Mumbai 9812345678 Sara Pune 9898989898", Cells(Post("Home/Delete", ("ids", "1"), ("ids", "3"))));
-        Assert.Equal("Neha Mumbai 9812345678 Sara Pune 9898989898", Cells(Post("Home/Delete")));
+        Assert.Equal("Ravi Chennai Sara Pune 9898989898", Cells(Post("Home/Delete", ("ids", "1"), ("ids", "2"))));
+        Assert.Equal("Ravi Chennai Sara Pune 9898989898", Cells(Post("Home/Delete")));
     }
 
     [Fact]
