@@ -126,12 +126,12 @@ static void Execute(SqliteConnection db, string sql, List<(string, object)> valu
             if (reader.FieldCount == 0) continue;
             reply.Write((byte)0x81);
             reply.Write((ushort)reader.FieldCount);
-            var scales = Enumerable.Range(0, reader.FieldCount).Select(i => Column(db, reader, i, reply)).ToArray();
+            var kinds = Enumerable.Range(0, reader.FieldCount).Select(i => Column(db, reader, i, reply)).ToArray();
             long rows = 0;
             for (; reader.Read(); rows++)
             {
                 reply.Write((byte)0xD1);
-                for (int i = 0; i < scales.Length; i++) Value(reply, scales[i], reader.IsDBNull(i) ? null : reader.GetValue(i));
+                for (int i = 0; i < kinds.Length; i++) Value(reply, kinds[i], reader.IsDBNull(i) ? null : reader.GetValue(i));
             }
             Done(reply, 0x11, 0xC1, rows);
         } while (reader.NextResult());
