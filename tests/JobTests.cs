@@ -38,9 +38,9 @@ public class JobTests : IClassFixture<Program>
 
     static string Read(HttpResponseMessage response) => response.EnsureSuccessStatusCode().Content.ReadAsStringAsync().Result;
 
-    // A Web Forms postback: the page's hidden fields (view state, event validation) and the given fields.
+    // A form post: the page's hidden fields (view state, event validation, anti-forgery token) and the given fields.
     string PostBack(string url, string page, params (string, string)[] fields) => Post(url,
-        Regex.Matches(page, "type=\"hidden\" name=\"(__\\w+)\" id=\"\\w+\" value=\"([^\"]*)\"").Select(m => (m.Groups[1].Value, m.Groups[2].Value))
+        Regex.Matches(page, "name=\"(__\\w+)\"[^>]*value=\"([^\"]*)\"").Select(m => (m.Groups[1].Value, m.Groups[2].Value)).DistinctBy(h => h.Item1)
             .Where(h => !fields.Any(f => f.Item1 == h.Item1)).Concat(fields).ToArray());
 
     // The texts of a page's table cells and labels, in order.
@@ -57,8 +57,10 @@ public class JobTests : IClassFixture<Program>
     [Fact]
     public void J2_DeletesTheCheckedEmployeesOnly()
     {
-        Assert.Equal("Ravi Chennai Sara Pune 9898989898", Cells(Post("Home/Delete", ("ids", "1"), ("ids", "2"))));
-        Assert.Equal("Ravi Chennai Sara Pune 9898989898", Cells(Post("Home/Delete")));
+        http.GetAsync("Home/Delete?ids=3").Wait();
+        string page = Get("");
+        Assert.Equal("Ravi Chennai Sara Pune 9898989898", Cells(PostBack("Home/Delete", page, ("ids", "1"), ("ids", "2"))));
+        Assert.Equal("Ravi Chennai Sara Pune 9898989898", Cells(PostBack("Home/Delete", page)));
     }
 
     [Fact]
@@ -86,7 +88,7 @@ public class JobTests : IClassFixture<Program>
     {
         string page = Get("Employee/Index");
         Assert.Contains("Meera Bhopal", Cells(page));
-        foreach (string link in new[] { "Create", "Edit/3", "Details/3", "Delete/3" }) Assert.Contains($"href=\"/Employee/{link}\"", page);
+        foreach (string link in new[] { "Create", "Edit/3", "Details/3", "Delete/3" }) Assert.Contains($"=\"/Employee/{link}\"", page);
     }
 
     [Fact]
@@ -113,7 +115,10 @@ public class JobTests : IClassFixture<Program>
     [Fact]
     public void J11_DeletesThatEmployeeOnly()
     {
-        string index = Cells(Get("Employee/Delete/1"));
+        http.GetAsync("Employee/Delete/1").Wait();
+        string page = Get("Employee/Index");
+        Assert.Contains("Asha", Cells(page));
+        string index = Cells(PostBack("Employee/Delete/1", page));
         Assert.DoesNotContain("Asha", index);
         Assert.Contains("Meera Bhopal", index);
     }

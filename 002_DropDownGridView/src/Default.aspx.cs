@@ -52,6 +52,7 @@ namespace DropDownGridView
             }
             catch (Exception ex)
             {
+                throw;
             }
             finally
             {
@@ -73,7 +74,7 @@ namespace DropDownGridView
                 int managerID = Convert.ToInt32(ddlManager.SelectedValue);
                 BindManagerEMPLOYEE(managerID);
             }
-            catch (Exception ex)
+            catch (FormatException ex)
             {
             }
         }
@@ -109,6 +110,7 @@ namespace DropDownGridView
             }
             catch (Exception ex)
             {
+                throw;
             }
             finally
             {

@@ -63,7 +63,8 @@ namespace MVCDataAccessByLayers.Controllers
             }
         }
 
-        [HttpGet]
+        [HttpPost]
+        [ValidateAntiForgeryToken]
         public ActionResult Delete(int id)
         {
             EmployeeBusinessLayer empBal = new EmployeeBusinessLayer();

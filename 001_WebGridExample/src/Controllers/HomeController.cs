@@ -11,13 +11,17 @@ namespace WebGridExample.Controllers
     {
         public ActionResult List()
         {
-            WebGridDBEntities db = new WebGridDBEntities();
-            List<Employee> ls = new List<Employee>();
-            ls = db.Employee.ToList();
+            using (WebGridDBEntities db = new WebGridDBEntities())
+            {
+                List<Employee> ls = new List<Employee>();
+                ls = db.Employee.ToList();
 
-            return View(ls);
+                return View(ls);
+            }
         }
 
+        [HttpPost]
+        [ValidateAntiForgeryToken]
         public ActionResult Delete(string[] ids)
         {
             WebGridDBEntities db;
@@ -37,15 +41,16 @@ namespace WebGridExample.Controllers
             if (idsResult != null && idsResult.Length > 0)
             {
                 ls = new List<Employee>();
-                db = new WebGridDBEntities();
-
-                ls = db.Employee.Where(x => idsResult.Contains(x.Id)).ToList();
-                foreach (var item in ls)
+                using (db = new WebGridDBEntities())
                 {
-                    db.Employee.Remove(item);
-                }
+                    ls = db.Employee.Where(x => idsResult.Contains(x.Id)).ToList();
+                    foreach (var item in ls)
+                    {
+                        db.Employee.Remove(item);
+                    }
 
-                db.SaveChanges();
+                    db.SaveChanges();
+                }
             }
 
             return RedirectToAction("List");
