@@ -50,7 +50,7 @@ namespace DropDownGridView
                 // is left as it was.
                 ddlManager.Items.Insert(0, "-- Select Manager --");
             }
-            catch (Exception ex)
+            catch (Exception)
             {
                 throw;
             }
@@ -74,7 +74,7 @@ namespace DropDownGridView
                 int managerID = Convert.ToInt32(ddlManager.SelectedValue);
                 BindManagerEMPLOYEE(managerID);
             }
-            catch (FormatException ex)
+            catch (FormatException)
             {
             }
         }
@@ -108,7 +108,7 @@ namespace DropDownGridView
                     GridViewEmployee.DataBind();
                 }
             }
-            catch (Exception ex)
+            catch (Exception)
             {
                 throw;
             }

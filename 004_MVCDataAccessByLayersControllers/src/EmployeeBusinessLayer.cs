@@ -48,8 +48,8 @@ namespace BusinessLayer
             {
                 SqlCommand cmd = new SqlCommand(sql, con);
                 cmd.Parameters.AddWithValue("@EmployeeID", employee.EmployeeID);
-                cmd.Parameters.AddWithValue("@Name", (object)employee.Name ?? "");
-                cmd.Parameters.AddWithValue("@City", (object)employee.City ?? "");
+                cmd.Parameters.AddWithValue("@Name", employee.Name ?? "");
+                cmd.Parameters.AddWithValue("@City", employee.City ?? "");
                 con.Open();
                 cmd.ExecuteNonQuery();
             }

@@ -13,8 +13,7 @@ namespace WebGridExample.Controllers
         {
             using (WebGridDBEntities db = new WebGridDBEntities())
             {
-                List<Employee> ls = new List<Employee>();
-                ls = db.Employee.ToList();
+                List<Employee> ls = db.Employee.ToList();
 
                 return View(ls);
             }
@@ -40,7 +39,6 @@ namespace WebGridExample.Controllers
 
             if (idsResult != null && idsResult.Length > 0)
             {
-                ls = new List<Employee>();
                 using (db = new WebGridDBEntities())
                 {
                     ls = db.Employee.Where(x => idsResult.Contains(x.Id)).ToList();
