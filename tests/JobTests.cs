@@ -47,7 +47,7 @@ public class JobTests : IClassFixture<Program>
     static string Cells(string page) => string.Join(" ", Regex.Matches(page, "<(?:td|span)[^>]*>([^<]+)</").Select(m => m.Groups[1].Value.Trim()));
 
     [Fact]
-    public void J1_ListsEmployeesWithCheckBoxes()
+    public void ListsEmployeesWithCheckBoxes()
     {
         string page = Get("");
         Assert.Contains("Ravi Chennai Sara Pune 9898989898", Cells(page));
@@ -55,7 +55,7 @@ public class JobTests : IClassFixture<Program>
     }
 
     [Fact]
-    public void J2_DeletesTheCheckedEmployeesOnly()
+    public void DeletesTheCheckedEmployeesOnly()
     {
         http.GetAsync("Home/Delete?ids=3").Wait();
         string page = Get("");
@@ -64,7 +64,7 @@ public class JobTests : IClassFixture<Program>
     }
 
     [Fact]
-    public void J3_J4_ManagersAndTheirTeams()
+    public void ManagersAndTheirTeams()
     {
         string url = "002_DropDownGridView/src/Default.aspx", page = Get(url);
         Assert.Equal(new[] { "-- Select Manager --", "Anil", "Bina", "Chetan" }, Regex.Matches(page, "<option[^>]*>([^<]+)<").Select(m => m.Groups[1].Value));
@@ -76,7 +76,7 @@ public class JobTests : IClassFixture<Program>
     }
 
     [Fact]
-    public void J5_J6_PageSumAndOverallTotal()
+    public void PageSumAndOverallTotal()
     {
         string url = "003_Gridviewsum/src/WebForm1.aspx", page = Get(url);
         Assert.Equal("Pen 2.50 Pencil 1.25 Notebook 4.00 &nbsp; 7.75 11.60 1", Cells(page));
@@ -84,7 +84,7 @@ public class JobTests : IClassFixture<Program>
     }
 
     [Fact]
-    public void J7_IndexListsEmployeesWithLinks()
+    public void IndexListsEmployeesWithLinks()
     {
         string page = Get("Employee/Index");
         Assert.Contains("Meera Bhopal", Cells(page));
@@ -92,7 +92,7 @@ public class JobTests : IClassFixture<Program>
     }
 
     [Fact]
-    public void J8_CreatesAnEmployeeButNotWithAnEmptyName()
+    public void CreatesAnEmployeeButNotWithAnEmptyName()
     {
         Assert.Contains("The Name field is required.", Post("Employee/Create", ("Name", ""), ("City", "Agra")));
         Assert.DoesNotContain("Agra", Cells(Get("Employee/Index")));
@@ -100,20 +100,20 @@ public class JobTests : IClassFixture<Program>
     }
 
     [Fact]
-    public void J9_EditsAnEmployee()
+    public void EditsAnEmployee()
     {
         Assert.Contains("value=\"Vikram\"", Get("Employee/Edit/2"));
         Assert.Contains("Vikas Ajmer", Cells(Post("Employee/Edit/2", ("EmployeeID", "2"), ("Name", "Vikas"), ("City", "Ajmer"))));
     }
 
     [Fact]
-    public void J10_ShowsDetails()
+    public void ShowsDetails()
     {
         Assert.Matches("EmployeeID</div>\\s*<div[^>]*>3</div>[\\s\\S]*Meera[\\s\\S]*Bhopal", Get("Employee/Details/3"));
     }
 
     [Fact]
-    public void J11_DeletesThatEmployeeOnly()
+    public void DeletesThatEmployeeOnly()
     {
         http.GetAsync("Employee/Delete/1").Wait();
         string page = Get("Employee/Index");
@@ -124,7 +124,7 @@ public class JobTests : IClassFixture<Program>
     }
 
     [Fact]
-    public void J12_StatesWithTheirCities()
+    public void StatesWithTheirCities()
     {
         var nodes = Regex.Matches(Get("005_TreeView/src/TreeView.aspx"), "id=\"tview_([\\d_]+)_txt\"[^>]*>([^<]+)<").Select(m => m.Groups[1].Value + ":" + m.Groups[2].Value);
         Assert.Equal("0:Gujarat 0_0:Ahmedabad 0_1:Surat 1:Maharashtra 1_0:Mumbai 1_1:Pune 1_2:Nagpur 2:Goa", string.Join(" ", nodes));
